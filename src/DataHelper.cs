@@ -121,7 +121,9 @@ namespace PELTANIX.VUE.Common.Data
             // Commits or rolls back only while the connection is open; on a closed or missing
             // connection, nothing is committed or rolled back, but the transaction is still
             // disposed.
-            if (dbTransaction.Connection != null && dbTransaction.Connection.State == ConnectionState.Open)
+            // The connection is taken first: a finished transaction no longer holds it.
+            DbConnection connection = dbTransaction.Connection;
+            if (connection != null && connection.State == ConnectionState.Open)
             {
                 if (condition)
                 {
@@ -132,9 +134,9 @@ namespace PELTANIX.VUE.Common.Data
                     dbTransaction.Rollback();
                 }
             }
-            if (dbTransaction.Connection != null && dbTransaction.Connection.State == ConnectionState.Open)
+            if (connection != null && connection.State == ConnectionState.Open)
             {
-                dbTransaction.Connection.Close();
+                connection.Close();
             }
             // The transaction is disposed in every case, so it must not be used after this call.
             dbTransaction.Dispose();
