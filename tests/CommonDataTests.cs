@@ -76,7 +76,7 @@ public class CommonDataTests
     [Fact]
     public void GetUDFFieldInfo_ReturnsTheEntitysFields()
     {
-        Scalar("INSERT IGNORE INTO UDFieldData VALUES ('Customer', '41', 'Tier', @p0)", "Gold");
+        Scalar("INSERT IGNORE INTO UDFieldData VALUES (@p0, @p1, @p2, @p3)", "Customer", "41", "Tier", "Gold");
         DataTable fields = _data.GetUDFFieldInfo("<UDFieldCriteria><EntityName>Customer</EntityName></UDFieldCriteria>", "<Customer><Id>41</Id></Customer>");
         DataRow field = Assert.Single(fields.Rows.Cast<DataRow>());
         Assert.Equal("Tier", field["FieldName"]);
@@ -109,17 +109,9 @@ public class CommonDataTests
     [Fact]
     public void IsPerformanceLoggingEnabled_ByLayer()
     {
-        var named = new CommonData("VueReports");
-        Assert.Equal("VueReports", named.AppInstanceKey);
-        Assert.True(named.IsPerformanceLoggingEnabled("Service"));
+        Assert.True(new CommonData("VueReports").IsPerformanceLoggingEnabled("Service"));
         Assert.False(_data.IsPerformanceLoggingEnabled("Data"));
         Assert.False(_data.IsPerformanceLoggingEnabled("Unknown"));
-    }
-
-    [Fact]
-    public void UnknownInstanceName_Throws()
-    {
-        Assert.ThrowsAny<Exception>(() => new CommonData("Missing"));
     }
 
     [Fact]

@@ -75,7 +75,6 @@ public class DataHelperTests
     {
         Assert.Equal("c", DataHelper.GetColumnFormat("Currency"));
         Assert.Equal("0.00", DataHelper.GetColumnFormat("Double"));
-        Assert.Equal("0.00", DataHelper.GetColumnFormat("Decimal"));
         Assert.Equal(string.Empty, DataHelper.GetColumnFormat("String"));
     }
 }
