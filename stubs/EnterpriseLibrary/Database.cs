@@ -37,7 +37,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             DbParameter parameter = command.CreateParameter();
             parameter.ParameterName = name;
             parameter.DbType = dbType;
-            parameter.Direction = ParameterDirection.Input;
             parameter.Value = value ?? DBNull.Value;
             command.Parameters.Add(parameter);
         }
