@@ -19,21 +19,26 @@ public class CommonDataTests
 {
     private readonly CommonData _data = new CommonData();
 
+    private static DbCommand Command(DbConnection connection, string sql, params object[] values)
+    {
+        DbCommand command = connection.CreateCommand();
+        command.CommandText = sql;
+        for (int i = 0; i < values.Length; i++)
+        {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = "@p" + i;
+            parameter.Value = values[i];
+            command.Parameters.Add(parameter);
+        }
+        return command;
+    }
+
     private object Scalar(string sql, params object[] values)
     {
         using (DbConnection connection = _data.Database.CreateConnection())
         {
             connection.Open();
-            DbCommand command = connection.CreateCommand();
-            command.CommandText = sql;
-            for (int i = 0; i < values.Length; i++)
-            {
-                DbParameter parameter = command.CreateParameter();
-                parameter.ParameterName = "@p" + i;
-                parameter.Value = values[i];
-                command.Parameters.Add(parameter);
-            }
-            return command.ExecuteScalar();
+            return Command(connection, sql, values).ExecuteScalar();
         }
     }
 
@@ -123,13 +128,8 @@ public class CommonDataTests
             DbConnection connection = _data.Database.CreateConnection();
             connection.Open();
             DbTransaction transaction = connection.BeginTransaction();
-            DbCommand command = connection.CreateCommand();
+            DbCommand command = Command(connection, "INSERT INTO ServiceTrackingInfo (TrackingXml) VALUES (@p0)", xml);
             command.Transaction = transaction;
-            command.CommandText = "INSERT INTO ServiceTrackingInfo (TrackingXml) VALUES (@xml)";
-            DbParameter parameter = command.CreateParameter();
-            parameter.ParameterName = "@xml";
-            parameter.Value = xml;
-            command.Parameters.Add(parameter);
             command.ExecuteNonQuery();
 
             DataHelper.EndTransaction(transaction, commit);
