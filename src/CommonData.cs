@@ -31,8 +31,8 @@ namespace PELTANIX.VUE.Common.Data
         {
             List<BrokenRule> lstbusRule = new List<BrokenRule>();
 
-            string strComandText = "USP_PP_Validate_CustomDBRulesInfo";
-            DbCommand cmd = Database.GetStoredProcCommand(strComandText);
+            string strCommandText = "USP_PP_Validate_CustomDBRulesInfo";
+            DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
             Database.AddInParameter(cmd, "@aXmlString", DbType.String, entityXML);
 
             DataSet dstResults = new DataSet("BusinessRule");
@@ -58,9 +58,9 @@ namespace PELTANIX.VUE.Common.Data
         public DataTable GetUDFFieldInfo(string uDFieldCriteriaXML, string entityXML)
         {
 
-            string strComandText = "USP_CMN_GET_UDFIELDDATA";
+            string strCommandText = "USP_CMN_GET_UDFIELDDATA";
 
-            DbCommand cmd = Database.GetStoredProcCommand(strComandText);
+            DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
 
             Database.AddInParameter(cmd, "@aUDFXmlString", DbType.String, uDFieldCriteriaXML);
             Database.AddInParameter(cmd, "@aXmlString", DbType.String, entityXML);
@@ -114,18 +114,18 @@ namespace PELTANIX.VUE.Common.Data
             try
             {
 
-                string strComandText = "USP_TRK_SERVICETRACKINGINFO";
+                string strCommandText = "USP_TRK_SERVICETRACKINGINFO";
                 // Uses a Database from DatabaseFactory, not the instance resolved in the
                 // constructor; AppInstanceKey must not be null here.
                 Database database = (AppInstanceKey.Length > 0) ? DatabaseFactory.CreateDatabase(AppInstanceKey) : DatabaseFactory.CreateDatabase();
-                DbCommand commad = database.GetStoredProcCommand(strComandText);
-                commad.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
+                DbCommand command = database.GetStoredProcCommand(strCommandText);
+                command.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
                 if (IsDatabaseOracle)
                 {
-                    commad.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, strServiceTrackingInfo));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, strServiceTrackingInfo));
                 }
                 else
-                    database.AddInParameter(commad, "@aXmlString", DbType.String, strServiceTrackingInfo);
+                    database.AddInParameter(command, "@aXmlString", DbType.String, strServiceTrackingInfo);
 
                 // The using block closes the connection even if the commit throws; the catch then
                 // rolls back only if the transaction was started.
@@ -133,7 +133,7 @@ namespace PELTANIX.VUE.Common.Data
                 {
                     dbConnection.Open();
                     dbTransaction = dbConnection.BeginTransaction();
-                    database.ExecuteNonQuery(commad, dbTransaction);
+                    database.ExecuteNonQuery(command, dbTransaction);
                     // Commits and then closes the connection and disposes the transaction, so it
                     // must come after ExecuteNonQuery.
                     DataHelper.EndTransaction(dbTransaction, true);
@@ -157,9 +157,9 @@ namespace PELTANIX.VUE.Common.Data
         public string GetNlogConfiguration(string componentName)
         {
 
-            string strComandText = "USP_LOG_GetNlogConfiguration";
+            string strCommandText = "USP_LOG_GetNlogConfiguration";
 
-            DbCommand cmd = Database.GetStoredProcCommand(strComandText);
+            DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
             cmd.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
 
             Database.AddInParameter(cmd, "@componentName", DbType.String, componentName);
@@ -178,9 +178,9 @@ namespace PELTANIX.VUE.Common.Data
         public bool IsPerformanceLoggingEnabled(string performanceSettingForLayer)
         {
 
-            string strComandText = "USP_CMN_IsPerformanceLoggingEnabled";
+            string strCommandText = "USP_CMN_IsPerformanceLoggingEnabled";
 
-            DbCommand cmd = Database.GetStoredProcCommand(strComandText);
+            DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
 
             Database.AddInParameter(cmd, "@Source", DbType.String, performanceSettingForLayer);
 
@@ -200,28 +200,28 @@ namespace PELTANIX.VUE.Common.Data
 
             try
             {
-                string strComandText = "USP_CMN_RECORD_PERFORMANCE_INFO";
+                string strCommandText = "USP_CMN_RECORD_PERFORMANCE_INFO";
                 // Same pattern as SaveServiceTrackingInfo: a separate Database, its own
                 // connection, and a commit-or-rollback transaction.
                 Database database = (AppInstanceKey.Length > 0) ? DatabaseFactory.CreateDatabase(AppInstanceKey) : DatabaseFactory.CreateDatabase();
-                DbCommand commad = database.GetStoredProcCommand(strComandText);
-                commad.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
+                DbCommand command = database.GetStoredProcCommand(strCommandText);
+                command.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
                 if (IsDatabaseOracle)
                 {
-                    commad.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceData));
-                    commad.Parameters.Add(new System.Data.OracleClient.OracleParameter("@Source", System.Data.OracleClient.OracleType.VarChar, 50, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceDataForLayer));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceData));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("@Source", System.Data.OracleClient.OracleType.VarChar, 50, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceDataForLayer));
                 }
                 else
                 {
-                    database.AddInParameter(commad, "@aXmlString", DbType.String, performanceData);
-                    database.AddInParameter(commad, "@Source", DbType.String, performanceDataForLayer);
+                    database.AddInParameter(command, "@aXmlString", DbType.String, performanceData);
+                    database.AddInParameter(command, "@Source", DbType.String, performanceDataForLayer);
                 }
 
                 using (dbConnection = database.CreateConnection())
                 {
                     dbConnection.Open();
                     dbTransaction = dbConnection.BeginTransaction();
-                    database.ExecuteNonQuery(commad, dbTransaction);
+                    database.ExecuteNonQuery(command, dbTransaction);
                     DataHelper.EndTransaction(dbTransaction, true);
                 }
             }
