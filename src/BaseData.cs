@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 namespace PELTANIX.VUE.Common.Data
@@ -102,8 +103,8 @@ namespace PELTANIX.VUE.Common.Data
         {
             // A null, empty or all-whitespace key falls back to the container's default Database;
             // otherwise the named instance is resolved.
-            this._database = (_appInstanceKey != null && _appInstanceKey.Trim().Length > 0) ? Microsoft.Practices.EnterpriseLibrary.Common.Configuration.EnterpriseLibraryContainer.Current.GetInstance<Database>(_appInstanceKey)
-                                : Microsoft.Practices.EnterpriseLibrary.Common.Configuration.EnterpriseLibraryContainer.Current.GetInstance<Database>();
+            this._database = (_appInstanceKey != null && _appInstanceKey.Trim().Length > 0) ? EnterpriseLibraryContainer.Current.GetInstance<Database>(_appInstanceKey)
+                                : EnterpriseLibraryContainer.Current.GetInstance<Database>();
             // Only the exact OracleClientFactory type name counts as Oracle; every other provider
             // is treated as SqlServer.
             _databaseType = _database.DbProviderFactory.ToString().Equals("System.Data.OracleClient.OracleClientFactory") ? DatabaseType.Oracle : DatabaseType.SqlServer;

@@ -119,10 +119,10 @@ namespace PELTANIX.VUE.Common.Data
                 // constructor; AppInstanceKey must not be null here.
                 Database database = (AppInstanceKey.Length > 0) ? DatabaseFactory.CreateDatabase(AppInstanceKey) : DatabaseFactory.CreateDatabase();
                 DbCommand command = database.GetStoredProcCommand(strCommandText);
-                command.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
+                command.CommandTimeout = DataHelper.DATABASE_CONNECTION_TIMEOUT;
                 if (IsDatabaseOracle)
                 {
-                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, strServiceTrackingInfo));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, DataRowVersion.Default, strServiceTrackingInfo));
                 }
                 else
                     database.AddInParameter(command, "@aXmlString", DbType.String, strServiceTrackingInfo);
@@ -160,7 +160,7 @@ namespace PELTANIX.VUE.Common.Data
             string strCommandText = "USP_LOG_GetNlogConfiguration";
 
             DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
-            cmd.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
+            cmd.CommandTimeout = DataHelper.DATABASE_CONNECTION_TIMEOUT;
 
             Database.AddInParameter(cmd, "@componentName", DbType.String, componentName);
 
@@ -205,11 +205,11 @@ namespace PELTANIX.VUE.Common.Data
                 // connection, and a commit-or-rollback transaction.
                 Database database = (AppInstanceKey.Length > 0) ? DatabaseFactory.CreateDatabase(AppInstanceKey) : DatabaseFactory.CreateDatabase();
                 DbCommand command = database.GetStoredProcCommand(strCommandText);
-                command.CommandTimeout = PELTANIX.VUE.Common.Data.DataHelper.DATABASE_CONNECTION_TIMEOUT;
+                command.CommandTimeout = DataHelper.DATABASE_CONNECTION_TIMEOUT;
                 if (IsDatabaseOracle)
                 {
-                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceData));
-                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("@Source", System.Data.OracleClient.OracleType.VarChar, 50, ParameterDirection.Input, true, 0, 0, string.Empty, System.Data.DataRowVersion.Default, performanceDataForLayer));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("aXmlString", System.Data.OracleClient.OracleType.VarChar, 2000, ParameterDirection.Input, true, 0, 0, string.Empty, DataRowVersion.Default, performanceData));
+                    command.Parameters.Add(new System.Data.OracleClient.OracleParameter("@Source", System.Data.OracleClient.OracleType.VarChar, 50, ParameterDirection.Input, true, 0, 0, string.Empty, DataRowVersion.Default, performanceDataForLayer));
                 }
                 else
                 {
