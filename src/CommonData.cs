@@ -35,7 +35,6 @@ namespace PELTANIX.VUE.Common.Data
             DbCommand cmd = Database.GetStoredProcCommand(strCommandText);
             Database.AddInParameter(cmd, "@aXmlString", DbType.String, entityXML);
 
-            DataSet dstResults = new DataSet("BusinessRule");
             // Assumes the procedure returns at least one table; if it returns none, Tables[0]
             // throws.
             DataSet dstBizRules = Database.ExecuteDataSet(cmd);
@@ -65,11 +64,7 @@ namespace PELTANIX.VUE.Common.Data
             Database.AddInParameter(cmd, "@aUDFXmlString", DbType.String, uDFieldCriteriaXML);
             Database.AddInParameter(cmd, "@aXmlString", DbType.String, entityXML);
 
-            DataSet dstResults = new DataSet("UDFFIELD");
-
-
-            // The named DataSet created above is replaced by the one the procedure returns.
-            dstResults = Database.ExecuteDataSet(cmd);
+            DataSet dstResults = Database.ExecuteDataSet(cmd);
 
             // Callers must handle null when the procedure returns no result set.
             if (dstResults.Tables.Count > 0)
