@@ -64,10 +64,10 @@ namespace PELTANIX.VUE.Common.Data
 
             if (dst != null && dst.Tables != null)
             {
-                foreach (var item in dst.Tables)
+                foreach (DataTable item in dst.Tables)
                 {
-                    logmsg.AppendLine("Dataset Table Name: " + ((DataTable)item).TableName);
-                    logmsg.AppendLine("Rows Count: " + ((DataTable)item).Rows.Count);
+                    logmsg.AppendLine("Dataset Table Name: " + item.TableName);
+                    logmsg.AppendLine("Rows Count: " + item.Rows.Count);
                     logmsg.AppendLine("");
                 }
             }
