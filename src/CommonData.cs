@@ -21,7 +21,7 @@ namespace PELTANIX.VUE.Common.Data
         {
         }
 
-        #region Common Services Services 
+        #region Common Services
 
         /// <summary>
         /// Returns one BrokenRule per row of the first result table; an empty table gives an empty
